@@ -1,0 +1,73 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Ads;
+
+/// <summary>
+/// Banner, interstitial and rewarded video through the ad network. The banner shows only while a
+/// dialog wants it outside gameplay; after the ad-removal purchase no banner or interstitial shows.
+/// </summary>
+public class RewardsAds : MonoBehaviour {
+
+	// Static so the purchase holds across scene loads; every scene has its own model_ads.
+	private static bool isRemoved = false;
+	private bool isGamePlay = false;
+	private bool isBannerNeeded = false;
+
+	public void SetGamePlay (bool game_play) {
+		isGamePlay = game_play;
+		UpdateBanner ();
+	}
+
+	public void ShowBanner () {
+		isBannerNeeded = true;
+		UpdateBanner ();
+	}
+
+	public void HideBanner () {
+		isBannerNeeded = false;
+		UpdateBanner ();
+	}
+
+	public void ShowInterstitial () {
+		if (!isRemoved) {
+			AdNetwork.ShowInterstitial ();
+		}
+	}
+
+	/// <summary>
+	/// After the rewarded video ends, count keys are added as GameController.GoldkeyAdd does, then
+	/// func runs.
+	/// </summary>
+	public void Earn (int count, Text counter, Action func) {
+		AdNetwork.ShowRewardedVideo (finished => {
+			if (!finished) {
+				return;
+			}
+			if (count > 0) {
+				GameObject.Find ("model_goldkey").GetComponent<ModelGoldkey> ().ChangeCount (count);
+				GameObject.Find ("int_panel_goldkey").GetComponent<PanelGoldkey> ().UpdateCountAnimated (count, counter);
+			}
+			if (func != null) {
+				func ();
+			}
+		});
+	}
+
+	public void RemoveInterstitialAndBanner () {
+		isRemoved = true;
+		UpdateBanner ();
+	}
+
+	public bool IsRemoveInterstitialAndBanner () {
+		return isRemoved;
+	}
+
+	private void UpdateBanner () {
+		if (isBannerNeeded && !isGamePlay && !isRemoved) {
+			AdNetwork.ShowBanner ();
+		} else {
+			AdNetwork.HideBanner ();
+		}
+	}
+}
