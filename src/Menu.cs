@@ -535,8 +535,8 @@ public class Menu : MonoBehaviour {
 			// An unlock that opens a new world (1 mod 15) plays the world effect on the next
 			// screen. Other unlocks play fanfare on the level button.
 			if (value % oneScreenLevelCount == 1) { 
-				// numCurrentScreen is never changed here, so this always targets "scr_2".
-				GameObject openScreen = GameObject.Find("scr_" + (numCurrentScreen + 1));
+				// The world the unlocked level opens: level 31 opens "scr_3".
+				GameObject openScreen = GameObject.Find("scr_" + ((value - 1) / oneScreenLevelCount + 1));
 				if (openScreen != null) {
 					Vector3 pos = new Vector3(openScreen.transform.position.x, openScreen.transform.position.y, openScreen.transform.position.z);
 					Quaternion rot = openScreen.transform.rotation;

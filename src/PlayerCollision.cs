@@ -30,7 +30,8 @@ public class PlayerCollision : MonoBehaviour {
 
 	/// <summary>
 	/// These lists and the counter are static, so they outlive scene reloads and are shared by
-	/// every instance. They must be cleared through the static methods when a level restarts.
+	/// every instance. The item list and the counter are cleared through the static methods when a
+	/// level restarts; respawn places of an unloaded level are dropped when read.
 	/// </summary>
 	private static List<ItemsCollision> itemsCollision = new List<ItemsCollision>();
 
@@ -164,6 +165,7 @@ public class PlayerCollision : MonoBehaviour {
 	/// </summary>
 	public GameObject GetRespawnObj ()
 	{
+		respawnPlaces.RemoveAll (place => place == null);
 		if (respawnPlaces.Count == 0) {
 			return gameController.GetStartPlace();
 		} else {
