@@ -58,9 +58,9 @@ public static class Host
                 default: Console.WriteLine("[host] unknown command: " + line); break;
             }
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
+        catch (Exception e)
         {
-            Console.WriteLine("[host] can't run: " + line);
+            Console.WriteLine("[host] can't run: " + line + " (" + e.Message + ")");
         }
         return true;
     }
