@@ -163,13 +163,15 @@ public static class Scenes
     {
         Make("obj_global").AddComponent<GlobalManager>();
         Make("model_dev2dev").AddComponent<ModelDev2Dev>();
-        Make("model_tune").AddComponent<ModelTune>();
+        // Playhaven shares the kept object of the attribution SDK: one app open a launch and one a resume.
+        GameObject tune = Make("model_tune");
+        tune.AddComponent<ModelTune>();
+        tune.AddComponent<PlayhavenController>();
         GameObject wechat = Make("model_wechat");
         SetPrivate(wechat.AddComponent<ModelWechat>(), "m_weChatShareObject", wechat.AddComponent<WeChatPluginScript>());
         Make("model_fb").AddComponent<FBHandler>();
         Make("model_vk").AddComponent<VKHandler>();
         Make("obj_debug").AddComponent<DebugBones>();
-        Make("obj_playhaven").AddComponent<PlayhavenController>();
         GameObject canvas = Ui("canvas_loading");
         Loading loading = canvas.AddComponent<Loading>();
         loading.progressFill = Ui("img_loading_fill", canvas).AddComponent<Image>();

@@ -14,9 +14,10 @@ public class ModelDev2Dev : MonoBehaviour {
 		DontDestroyOnLoad (this);
 		//уничтожать мусор, т.е. след обьекты с одинаковыми скриптами и именами не создавать
 		if (FindObjectsOfType(GetType()).Length > 1) {
-			// Destroy takes effect at the end of the frame, so the Initialize call below still
-			// runs for the duplicate.
+			// Destroy takes effect at the end of the frame, so the duplicate leaves before it
+			// initializes the SDK again.
 			Destroy(gameObject);
+			return;
 		}
 		
 		DevToDev.Analytics.Initialize(androidAppKey, androidAppSecret);

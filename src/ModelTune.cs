@@ -10,8 +10,7 @@ public class ModelTune : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Keeps one instance across scene loads. A duplicate destroys itself, but the rest of Awake
-	/// still runs for that frame, so Init and MeasureSession run again.
+	/// Keeps one instance across scene loads. A duplicate destroys itself and measures no session.
 	/// </summary>
 	public void Awake() 
 	{
@@ -19,6 +18,7 @@ public class ModelTune : MonoBehaviour {
 		if (FindObjectsOfType(GetType()).Length > 1) 
 		{
 			Destroy(gameObject);
+			return;
 		}	
 		TuneSDK.Tune.Init(TUNE_ADVERTISER_ID, TUNE_CONVERSION_KEY);
 		TuneSDK.Tune.SetPackageName (TUNE_PACKAGE_NAME);
