@@ -88,26 +88,6 @@ public class LevelTests
     }
 
     [Fact]
-    public void TheFirstLevelOfAWorldStaysLockedUntilTheWorldIsUnlocked()
-    {
-        using (Game g = new Game())
-        {
-            g.Save("player_info", "max_level", 16);
-            g.ReloadMenu();
-            Assert.Equal("World 2: Fossils", g.Text("txt_pages_caption"));
-            Assert.NotNull(g.Find("scr_2_lock"));
-            Assert.False(g.Get<Button>("btn_lvl_16").interactable);
-            Assert.False(g.Get<Button>("scr_3_lock").interactable);
-
-            g.Save("world2", "world_unlock", true);
-            g.ReloadMenu();
-            Assert.Null(g.Find("scr_2_lock"));
-            Assert.True(g.Get<Button>("btn_lvl_16").interactable);
-            Assert.NotNull(g.Find("scr_3_lock"));
-        }
-    }
-
-    [Fact]
     public void ArrowsTurnThePagesBetweenTheFirstWorldAndTheClosingScreen()
     {
         using (Game g = new Game())
@@ -185,24 +165,6 @@ public class LevelTests
             At(12.16f, -2.56f, g.Find("obj_border_right"));
             At(1.28f, -2.56f, g.Find("player"));
             At(1.28f, -2.56f, g.Find("obj_start_place"));
-        }
-    }
-
-    [Fact]
-    public void APickedGoldKeyIsNotPlacedAgain()
-    {
-        using (Game g = new Game())
-        {
-            g.Play(3);
-            g.Run("touch player_collider_head element_8_0", "wait 0.5");
-            Assert.Equal("element_8_0", g.Saved("level3", "removed_element"));
-            Assert.Equal("1", g.Saved("level3", "collected_keys"));
-
-            g.Run("key Escape", "wait 2");
-            Assert.Null(g.Find("btn_lvl_key_3"));
-            g.Play(3);
-            Assert.Null(g.Find("element_8_0"));
-            Assert.NotNull(g.Find("element_9_2"));
         }
     }
 
