@@ -131,8 +131,6 @@ public class DialogSettings : MonoBehaviour {
 			vkHandler.VKLoginManual(ShowVKSocial);
 	}
 	public void FBAuthShow() {
-		fbHandler.LoginManual (null);
-
 		if (fbHandler.IsLogin ()) {
 			fbHandler.LogOut ();
 			ShowAllSocial();

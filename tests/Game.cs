@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 using MainXml;
 using UnityEngine;
 using UnityEngine.UI;
@@ -70,6 +72,27 @@ public sealed class Game : IDisposable
     public string Text(string name)
     {
         return Get<Text>(name).text;
+    }
+
+    public int Count(string line)
+    {
+        return Regex.Matches(Out, Regex.Escape(line)).Count;
+    }
+
+    public static void Near(float expected, float actual)
+    {
+        Assert.InRange(actual, expected - 0.01f, expected + 0.01f);
+    }
+
+    /// <summary>Writes StreamingAssets/name.data as the game's levels are shipped: rows of "id x y [target_x target_y]".</summary>
+    public static void WriteLevel(string name, params string[] rows)
+    {
+        StringBuilder xml = new StringBuilder("<strings>");
+        foreach (string[] r in rows.Select(r => r.Split(' ')))
+            xml.Append("<row><id>" + r[0] + "</id><pos_x>" + r[1] + "</pos_x><pos_y>" + r[2] + "</pos_y>"
+                + (r.Length > 3 ? "<target_x>" + r[3] + "</target_x><target_y>" + r[4] + "</target_y>" : "") + "</row>");
+        string key = (string)typeof(LevelXmlParser).GetField("keyCrypt", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(new LevelXmlParser());
+        File.WriteAllText(Path.Combine(Application.dataPath, "StreamingAssets", name + ".data"), Common.DataProtection.Encrypt(xml.Append("</strings>").ToString(), key));
     }
 
     public string Saved(string group, string variable)

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using MainXml;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,11 +21,6 @@ public class WinTests
     {
         return g.Find("dlg_tutorial_active") != null
             && g.Text("txt_tutorial_dialog_message") == g.Get<GameXmlParser>("obj_common").GetRowText("str_tutorial_" + tutorial);
-    }
-
-    static int Count(Game g, string line)
-    {
-        return Regex.Matches(g.Out, Regex.Escape(line)).Count;
     }
 
     static int WinStars(Game g)
@@ -68,7 +62,7 @@ public class WinTests
             Assert.Equal("1", g.Text("txt_win_reward_count"));
             g.Run("call dlg_win GoRetry", "wait 2");
             Assert.Null(g.Find("dlg_win_active"));
-            Assert.Equal(2, Count(g, "[analytics] event Start Level (Level=7)"));
+            Assert.Equal(2, g.Count("[analytics] event Start Level (Level=7)"));
             Door(g);
             Assert.Equal(3, WinStars(g));
             Assert.Equal("3", g.Text("txt_win_reward_count"));
@@ -204,8 +198,11 @@ public class WinTests
             Assert.Null(g.Find("txt_settings_logout"));
             g.Run("call dlg_settings FBAuthShow", "wait 0.5");
             Assert.Null(g.Find("btn_settings_vk"));
+            Assert.Equal(1, g.Count("[facebook] login dialog"));
+            Assert.Equal(1, g.Count("[analytics] social connect Facebook"));
             g.Run("call dlg_settings FBAuthShow", "wait 0.5");
             Assert.Contains("[facebook] logged out", g.Out);
+            Assert.Equal(1, g.Count("[facebook] login dialog"));
             Assert.NotNull(g.Find("btn_settings_vk"));
         }
     }
@@ -325,7 +322,7 @@ public class WinTests
             g.Run("call dlg_win WatchReplay");
             Assert.Contains("[everyplay] playing the last recording", g.Out);
             g.Run("call dlg_win GoRetry", "wait 2", "touch player_collider_head obj_die_down", "wait 1");
-            Assert.Equal(2, Count(g, "[everyplay] recording started"));
+            Assert.Equal(2, g.Count("[everyplay] recording started"));
             Assert.Contains("[everyplay] recording paused", g.Out);
         }
     }

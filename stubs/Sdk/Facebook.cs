@@ -50,8 +50,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        static int session;
-
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get; private set; }
 
@@ -67,14 +65,12 @@ namespace Facebook.Unity
             Console.WriteLine("[facebook] app activated");
         }
 
-        /// <summary>The login dialog answers on a later frame; a log out before then cancels it.</summary>
+        /// <summary>The login dialog answers on a later frame.</summary>
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
-            int asked = session;
             Console.WriteLine("[facebook] login dialog for " + string.Join(",", permissions ?? new string[0]));
             Engine.Later(() =>
             {
-                if (asked != session) return;
                 IsLoggedIn = true;
                 Console.WriteLine("[facebook] logged in");
                 AccessToken token = new AccessToken { ExpirationTime = DateTime.Now.AddDays(60) };
@@ -84,7 +80,6 @@ namespace Facebook.Unity
 
         public static void LogOut()
         {
-            session++;
             IsLoggedIn = false;
             Console.WriteLine("[facebook] logged out");
         }

@@ -7,18 +7,13 @@ namespace VK
 {
     public static class VKSdk
     {
-        static int session;
-
         public static bool IsLoggedIn { get; private set; }
 
-        /// <summary>A log out before the answer cancels the login.</summary>
         public static void Login(string[] scope, Action<bool> answered)
         {
-            int asked = session;
             Console.WriteLine("[vk] login page for " + string.Join(",", scope));
             Engine.Later(() =>
             {
-                if (asked != session) return;
                 IsLoggedIn = true;
                 Console.WriteLine("[vk] logged in");
                 answered(true);
@@ -27,7 +22,6 @@ namespace VK
 
         public static void Logout()
         {
-            session++;
             IsLoggedIn = false;
             Console.WriteLine("[vk] logged out");
         }
