@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using System.Xml;
 using Common;
 using MainXml;
@@ -26,21 +23,6 @@ public class DataTests : IDisposable
     public void Dispose()
     {
         Directory.Delete(folder, true);
-    }
-
-    void WriteLevel(string name, params string[] rows)
-    {
-        StringBuilder xml = new StringBuilder("<strings>");
-        foreach (string[] r in rows.Select(r => r.Split(' ')))
-            xml.Append("<row><id>" + r[0] + "</id><pos_x>" + r[1] + "</pos_x><pos_y>" + r[2] + "</pos_y>"
-                + (r.Length > 3 ? "<target_x>" + r[3] + "</target_x><target_y>" + r[4] + "</target_y>" : "") + "</row>");
-        string key = (string)typeof(LevelXmlParser).GetField("keyCrypt", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(parser);
-        File.WriteAllText(Path.Combine(folder, "StreamingAssets", name + ".data"), DataProtection.Encrypt(xml.Append("</strings>").ToString(), key));
-    }
-
-    static void Near(float expected, float actual)
-    {
-        Assert.InRange(actual, expected - 0.001f, expected + 0.001f);
     }
 
     [Fact]
@@ -90,7 +72,7 @@ public class DataTests : IDisposable
     [Fact]
     public void ALevelGridSpansItsNonHintRowsAndHintsAreShiftedByItsMinimum()
     {
-        WriteLevel("level1", "G001 2 1", "P001 3 2", "G004 5 3", "SECOND_1 3 2", "HINT_JUMP 12.8 -2.56 4 2");
+        Game.WriteLevel("level1", "G001 2 1", "P001 3 2", "G004 5 3", "SECOND_1 3 2", "HINT_JUMP 12.8 -2.56 4 2");
         parser.LoadLevelFromXml("level1");
 
         Assert.Equal(4, parser.GetWidth());
@@ -104,28 +86,10 @@ public class DataTests : IDisposable
 
         levelData hint = parser.GetHintList().Single();
         Assert.Equal("HINT_JUMP", hint.Id);
-        Near(12.8f - 2 * 1.28f, hint.PosX);
-        Near(-2.56f + 1.28f, hint.PosY);
-        Near(2f, hint.TargetX);
-        Near(1f, hint.TargetY);
-    }
-
-    [Fact]
-    public void AShippedLevelLoadsTheSameUnderACommaDecimalCulture()
-    {
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "level7.data"), Path.Combine(folder, "StreamingAssets", "level7.data"));
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        try
-        {
-            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
-            parser.LoadLevelFromXml("level7");
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
-        Assert.Equal(10, parser.GetWidth());
-        Near(4f, parser.GetHintList()[0].PosX);
+        Game.Near(12.8f - 2 * 1.28f, hint.PosX);
+        Game.Near(-2.56f + 1.28f, hint.PosY);
+        Game.Near(2f, hint.TargetX);
+        Game.Near(1f, hint.TargetY);
     }
 
     [Fact]

@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text;
 using MainXml;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,24 +17,10 @@ public class LevelTests
         return g.Get<PolygonCollider2D>(name).points;
     }
 
-    static void Near(float expected, float actual)
-    {
-        Assert.InRange(actual, expected - 0.01f, expected + 0.01f);
-    }
-
     static void At(float x, float y, GameObject go)
     {
-        Near(x, go.transform.position.x);
-        Near(y, go.transform.position.y);
-    }
-
-    static void WriteLevel(int n, params string[] rows)
-    {
-        StringBuilder xml = new StringBuilder("<strings>");
-        foreach (string[] r in rows.Select(r => r.Split(' ')))
-            xml.Append("<row><id>" + r[0] + "</id><pos_x>" + r[1] + "</pos_x><pos_y>" + r[2] + "</pos_y></row>");
-        string key = (string)typeof(LevelXmlParser).GetField("keyCrypt", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(new LevelXmlParser());
-        File.WriteAllText(Application.dataPath + "/StreamingAssets/level" + n + ".data", Common.DataProtection.Encrypt(xml.Append("</strings>").ToString(), key));
+        Game.Near(x, go.transform.position.x);
+        Game.Near(y, go.transform.position.y);
     }
 
     [Fact]
@@ -157,9 +141,9 @@ public class LevelTests
             Assert.Equal("Goldkey", g.Find("element_8_0").tag);
             Assert.Equal("Item5", g.Find("element_6_2").tag);
             Assert.NotNull(g.Find("element_second_plan_2_0"));
-            Near(6f, g.Find("element_hint_0").transform.localPosition.x);
-            Near(8f, g.Find("element_hint_1").transform.localPosition.x);
-            Near(5.76f, g.Find("ground_line_0_3").transform.position.x);
+            Game.Near(6f, g.Find("element_hint_0").transform.localPosition.x);
+            Game.Near(8f, g.Find("element_hint_1").transform.localPosition.x);
+            Game.Near(5.76f, g.Find("ground_line_0_3").transform.position.x);
             Assert.NotNull(g.Find("ground_line_9_3_vertical"));
             At(-0.64f, -2.56f, g.Find("obj_border_left"));
             At(12.16f, -2.56f, g.Find("obj_border_right"));
@@ -190,13 +174,13 @@ public class LevelTests
             g.Run("call obj_common UpdateBorderGround element_3_3", "wait 0.1");
 
             Assert.True(g.Find("element_4_3_left").activeSelf);
-            Near(1.28f, g.Find("ground_line_0_3").transform.position.x);
-            Near(1.92f, Points(g, "ground_line_0_3")[1].x);
-            Near(8.32f, g.Find("ground_line_4_3").transform.position.x);
-            Near(-3.84f, Points(g, "ground_line_4_3")[0].x);
+            Game.Near(1.28f, g.Find("ground_line_0_3").transform.position.x);
+            Game.Near(1.92f, Points(g, "ground_line_0_3")[1].x);
+            Game.Near(8.32f, g.Find("ground_line_4_3").transform.position.x);
+            Game.Near(-3.84f, Points(g, "ground_line_4_3")[0].x);
             Assert.Null(g.Find("ground_line_3_3_vertical"));
-            Near(0.64f, Points(g, "ground_line_2_3_vertical")[1].y);
-            Near(0.64f, Points(g, "ground_line_4_3_vertical")[0].y);
+            Game.Near(0.64f, Points(g, "ground_line_2_3_vertical")[1].y);
+            Game.Near(0.64f, Points(g, "ground_line_4_3_vertical")[0].y);
         }
     }
 
@@ -222,25 +206,25 @@ public class LevelTests
     {
         using (Game g = new Game())
         {
-            WriteLevel(2, Column);
+            Game.WriteLevel("level2", Column);
             g.Play(2);
 
             Assert.NotNull(g.Find("ground_line_4_0"));
             Assert.Null(g.Find("ground_line_4_1"));
             Assert.Null(g.Find("ground_line_1_2"));
-            Near(2.56f, g.Find("ground_line_0_2").transform.position.x);
+            Game.Near(2.56f, g.Find("ground_line_0_2").transform.position.x);
             Vector2[] run = Points(g, "ground_line_0_2");
-            Near(-3.2f, run[0].x);
-            Near(2.56f, run[1].x);
-            Near(3.2f, run[2].x);
+            Game.Near(-3.2f, run[0].x);
+            Game.Near(2.56f, run[1].x);
+            Game.Near(3.2f, run[2].x);
 
             Assert.Null(g.Find("ground_line_4_1_vertical"));
             Assert.NotNull(g.Find("ground_line_0_2_vertical"));
-            Near(-1.28f, g.Find("ground_line_4_0_vertical").transform.position.y);
+            Game.Near(-1.28f, g.Find("ground_line_4_0_vertical").transform.position.y);
             Vector2[] column = Points(g, "ground_line_4_0_vertical");
-            Near(1.92f, column[0].y);
-            Near(-1.92f, column[2].y);
-            Near(-1.28f, column[3].y);
+            Game.Near(1.92f, column[0].y);
+            Game.Near(-1.92f, column[2].y);
+            Game.Near(-1.28f, column[3].y);
         }
     }
 }

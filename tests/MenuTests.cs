@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Ads;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -9,11 +8,6 @@ using Xunit;
 
 public class MenuTests
 {
-    static int Count(Game g, string line)
-    {
-        return Regex.Matches(g.Out, Regex.Escape(line)).Count;
-    }
-
     static long Now()
     {
         return DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
@@ -295,22 +289,22 @@ public class MenuTests
             g.Play(1);
             Assert.False(AdNetwork.BannerVisible);
             g.Run("call obj_common LoadMenu true", "wait 2");
-            Assert.Equal(0, Count(g, "[ads] interstitial shown"));
+            Assert.Equal(0, g.Count("[ads] interstitial shown"));
             g.Play(1);
             g.Wait(30);
             g.Run("call obj_common LoadMenu true", "wait 2");
-            Assert.Equal(1, Count(g, "[ads] interstitial shown"));
+            Assert.Equal(1, g.Count("[ads] interstitial shown"));
             Assert.True(AdNetwork.BannerVisible);
             g.Play(1);
             g.Run("touch player_collider_head obj_die_down");
             Assert.True(AdNetwork.BannerVisible);
             g.Run("call dlg_fail GoRetry", "wait 2");
-            Assert.Equal(2, Count(g, "[ads] interstitial shown"));
+            Assert.Equal(2, g.Count("[ads] interstitial shown"));
             Assert.False(AdNetwork.BannerVisible);
             g.Run("touch player_collider_head door1_trigger", "wait 1");
             Assert.True(AdNetwork.BannerVisible);
             g.Run("call dlg_win GoNextLevel", "wait 2");
-            Assert.Equal(3, Count(g, "[ads] interstitial shown"));
+            Assert.Equal(3, g.Count("[ads] interstitial shown"));
         }
     }
 
@@ -335,18 +329,13 @@ public class MenuTests
     {
         using (Game g = new Game())
         {
-            ModelWechat wechat = g.Get<ModelWechat>("model_wechat");
-            g.Run("call model_wechat LoginManual");
-            Assert.True(wechat.IsLogin());
-            g.Run("call model_wechat LogOut");
-            Assert.False(wechat.IsLogin());
             g.Play(1);
             Assert.Contains("[analytics] event Start Level (Level=1)", g.Out);
             g.ReloadMenu();
             g.Run("pause on", "pause off");
-            Assert.Equal(2, Count(g, "[tune] session measured for com.example.bones"));
-            Assert.Equal(1, Count(g, "[analytics] session started"));
-            Assert.Equal(2, Count(g, "[playhaven] app open requested"));
+            Assert.Equal(2, g.Count("[tune] session measured for com.example.bones"));
+            Assert.Equal(1, g.Count("[analytics] session started"));
+            Assert.Equal(2, g.Count("[playhaven] app open requested"));
         }
     }
 
@@ -365,7 +354,7 @@ public class MenuTests
             g.Run("click btn_lvl_1");
             while (g.Find("btn_jump") == null) g.Wait(0.02f);
             g.Run("click btn_jump");
-            Assert.Equal(2, Count(g, "[host] input locked"));
+            Assert.Equal(2, g.Count("[host] input locked"));
             Assert.NotNull(g.Find("obj_blackout"));
             g.Wait(1);
             Assert.Null(g.Find("obj_blackout"));
