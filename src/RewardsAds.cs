@@ -4,29 +4,26 @@ using UnityEngine.UI;
 using Ads;
 
 /// <summary>
-/// Banner, interstitial and rewarded video through the ad network. The banner shows only while a
-/// dialog wants it outside gameplay; after the ad-removal purchase no banner or interstitial shows.
+/// Banner, interstitial and rewarded video through the ad network. ShowBanner and HideBanner decide
+/// the banner; after the ad-removal purchase no banner or interstitial shows.
 /// </summary>
 public class RewardsAds : MonoBehaviour {
 
 	// Static so the purchase holds across scene loads; every scene has its own model_ads.
 	private static bool isRemoved = false;
-	private bool isGamePlay = false;
-	private bool isBannerNeeded = false;
 
+	/// <summary>The callers pair this with ShowBanner or HideBanner, which decide the banner.</summary>
 	public void SetGamePlay (bool game_play) {
-		isGamePlay = game_play;
-		UpdateBanner ();
 	}
 
 	public void ShowBanner () {
-		isBannerNeeded = true;
-		UpdateBanner ();
+		if (!isRemoved) {
+			AdNetwork.ShowBanner ();
+		}
 	}
 
 	public void HideBanner () {
-		isBannerNeeded = false;
-		UpdateBanner ();
+		AdNetwork.HideBanner ();
 	}
 
 	public void ShowInterstitial () {
@@ -56,18 +53,10 @@ public class RewardsAds : MonoBehaviour {
 
 	public void RemoveInterstitialAndBanner () {
 		isRemoved = true;
-		UpdateBanner ();
+		AdNetwork.HideBanner ();
 	}
 
 	public bool IsRemoveInterstitialAndBanner () {
 		return isRemoved;
-	}
-
-	private void UpdateBanner () {
-		if (isBannerNeeded && !isGamePlay && !isRemoved) {
-			AdNetwork.ShowBanner ();
-		} else {
-			AdNetwork.HideBanner ();
-		}
 	}
 }

@@ -147,6 +147,8 @@ public class MenuTests
             g.Play(1);
             g.Run("touch player_collider_head obj_die_down", "call dlg_fail GoRetry", "wait 2");
             Assert.DoesNotContain("[ads] interstitial shown", g.Out);
+            g.Run("call int_panel_goldkey ShowDialogBank", "wait 0.5");
+            Assert.NotNull(g.Find("dlg_bank_active"));
             Assert.False(AdNetwork.BannerVisible);
         }
         using (Game g = new Game(false))
@@ -287,6 +289,10 @@ public class MenuTests
         {
             Assert.True(AdNetwork.BannerVisible);
             g.Play(1);
+            Assert.False(AdNetwork.BannerVisible);
+            g.Run("call int_panel_goldkey ShowDialogBank", "wait 0.5");
+            Assert.True(AdNetwork.BannerVisible);
+            g.Run("call dlg_bank Hide", "wait 0.5");
             Assert.False(AdNetwork.BannerVisible);
             g.Run("call obj_common LoadMenu true", "wait 2");
             Assert.Equal(0, g.Count("[ads] interstitial shown"));
