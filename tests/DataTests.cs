@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml;
 using Common;
 using MainXml;
 using UnityEngine;
@@ -100,14 +99,19 @@ public class DataTests : IDisposable
         parser.OpenXmlDocument("level2");
         parser.WriteElement("P001", 0, 0);
         parser.WriteElement("G001", 0, 1);
+        parser.WriteElement("HINT_JUMP", 2, 1);
         parser.CloseCurrentXmlDocument();
 
-        XmlDocument written = new XmlDocument();
-        written.Load(path);
-        Assert.Equal("strings", written.DocumentElement.Name);
-        Assert.Equal(new[] { "P001 0 0", "G001 0 1" }, written.DocumentElement.ChildNodes.Cast<XmlNode>()
-            .Select(r => r["id"].InnerText + " " + r["pos_x"].InnerText + " " + r["pos_y"].InnerText));
-        Assert.Null(written.DocumentElement.FirstChild["target_x"]);
+        LevelXmlParser game = new LevelXmlParser();
+        game.LoadLevelFromXml("level2");
+        Assert.Equal(1, game.GetWidth());
+        Assert.Equal(2, game.GetHeight());
+        Assert.Equal("P001", game.GetElementId(0, 0));
+        Assert.Equal("G001", game.GetElementId(0, 1));
+        levelData hint = game.GetHintList().Single();
+        Assert.Equal("HINT_JUMP", hint.Id);
+        Game.Near(2f, hint.PosX);
+        Game.Near(-1f, hint.TargetX);
     }
 
     [Fact]

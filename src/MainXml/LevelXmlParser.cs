@@ -308,10 +308,12 @@ namespace MainXml
 
         public void CloseCurrentXmlDocument()
         {
-            // The stream is closed before Save so that writing to the same path does not meet the
-            // open handle.
+            // The stream is closed before the encrypted text is written to the same path, so the
+            // write does not meet the open handle.
             currentFile.Close();
-            currentDocument.Save(currentPathFile);
+            string str_encrypted = GetXMLAsString(currentDocument);
+            str_encrypted = Common.DataProtection.Encrypt(str_encrypted, keyCrypt);
+            System.IO.File.WriteAllText(currentPathFile, str_encrypted);
         }
 
         /// <summary>
