@@ -3,7 +3,8 @@ using UnityEngine;
 public class Locking : MonoBehaviour {
 
 	/// <summary>
-	/// Static and shared by every instance. Each Lock needs a matching Unlock.
+	/// Static and shared by every instance of a scene. Each Lock needs a matching Unlock; Start
+	/// sets it back to 0, so a lock left by an unloaded scene does not carry over.
 	/// </summary>
 	static int lockCounter = 0;
 
@@ -13,6 +14,7 @@ public class Locking : MonoBehaviour {
 	void Start () 
 	{
 		objLock = GameObject.Find ("Lock");
+		lockCounter = 0;
 	}
 
 	public void Lock()

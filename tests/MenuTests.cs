@@ -365,6 +365,12 @@ public class MenuTests
             g.Wait(1);
             Assert.Null(g.Find("obj_blackout"));
             Assert.Null(g.Find("Lock"));
+            g.Run("key Escape", "wait 4", "click btn_lvl_1");
+            while (g.Find("player") == null) g.Wait(0.02f);
+            g.Run("key Escape", "wait 4");
+            Assert.Null(g.Find("Lock"));
+            g.Run("click btn_lvl_1", "wait 2");
+            Assert.NotNull(g.Find("player"));
         }
     }
 
