@@ -40,7 +40,7 @@ public static class Host
             {
                 case "quit": return false;
                 case "click": Click(w[1]); break;
-                case "call": Find(w[1]).SendMessage(w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+                case "call": Call(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
                 case "wait": Wait(Number(w[1])); break;
                 case "key":
                     Engine.Keys.Add((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
@@ -95,7 +95,27 @@ public static class Host
         Button button = go.GetComponent<Button>();
         if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
         else if (button != null && button.interactable) Engine.Guard(button.onClick.Invoke);
-        else Console.WriteLine("[host] " + name + " can't be pressed");
+        else
+        {
+            Console.WriteLine("[host] " + name + " can't be pressed");
+            return;
+        }
+        foreach (string[] wire in Wires().Where(x => x[0] == name + ":"))
+            Find(wire[1]).SendMessage(wire[2], wire.Length > 3 ? wire[3] : null);
+    }
+
+    static string[][] Wires()
+    {
+        return Scenes.Wired.Select(l => l.Split(' ')).ToArray();
+    }
+
+    /// <summary>A method the scenes wire to the object; anything else is refused.</summary>
+    static void Call(string name, string method, string arg)
+    {
+        GameObject go = Find(name);
+        string[] offers = Wires().Where(x => x[1] == name).Select(x => x[2]).Distinct().ToArray();
+        if (offers.Contains(method)) go.SendMessage(method, arg);
+        else Console.WriteLine("[host] " + name + " has no wired " + method + "; it offers: " + (offers.Length > 0 ? string.Join(", ", offers) : "nothing"));
     }
 
     /// <summary>Each active object under the one named (or the whole scene) with what it shows.</summary>

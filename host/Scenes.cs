@@ -11,6 +11,77 @@ public static class Scenes
 {
     const float ShowTime = 0.25f;
 
+    /// <summary>
+    /// What the scenes wire, as the inspector's event lists would: "source: object Method [arg]". A
+    /// click on the built button or toggle named as the source runs its lines, in order (a side
+    /// button's pointer down, then up). The source "-" is a drag, or a button whose art is missing
+    /// so the host doesn't build it. `call` reaches these methods and nothing else.
+    /// </summary>
+    public static readonly string[] Wired =
+    {
+        "btn_arrow_left: obj_common ScrollMoveLeft",
+        "btn_arrow_right: obj_common ScrollMoveRight",
+        "-: obj_common ScrollStartDrag",
+        "-: obj_common ScrollEndDrag",
+        "btn_bonus_take: dlg_bonus Show",
+        "-: dlg_bonus ChoiseBonus",
+        "btn_more_games: btn_more_games GoMoreGames",
+        "btn_opening_open: dlg_opening TryOpenWorld",
+        "-: dlg_opening Hide",
+        "-: dlg_settings Show",
+        "-: dlg_settings Hide",
+        "chk_settings_toggle_sound: dlg_settings ChangeToggle sound",
+        "chk_settings_toggle_musik: dlg_settings ChangeToggle musik",
+        "chk_settings_toggle_recording: dlg_settings ChangeToggle recording",
+        "btn_settings_vk: dlg_settings VKAuthShow",
+        "btn_settings_fb: dlg_settings FBAuthShow",
+        "-: dlg_settings EveryplayShow",
+        "-: dlg_settings SupportShow",
+        "-: dlg_settings SteamShow",
+        "-: dlg_support Show",
+        "-: dlg_support Hide",
+        "-: dlg_support ShowCredits",
+        "-: dlg_support OpenEmailWindow",
+        "-: dlg_support OpenTermsOfUse",
+        "-: dlg_support OpenPrivacyPolicy",
+        "-: dlg_credits Hide",
+        "-: obj_cheats Show",
+        "-: obj_cheats WinLevel",
+        "-: obj_cheats AddGoldKey",
+        "-: obj_cheats UnlockSection",
+        "-: int_panel_goldkey ShowDialogBank",
+        "-: dlg_bank Hide",
+        "btn_info_close: dlg_info Hide",
+        "-: dlg_deficit Buy",
+        "-: dlg_deficit Earn",
+        "-: dlg_deficit Hide",
+        "obj_canvas_tutorial_clk: dlg_tutorial Hide",
+        "btn_authentication_vk: dlg_authentication ShowVKLogin",
+        "btn_authentication_fb: dlg_authentication ShowFBLogin",
+        "-: dlg_authentication Hide",
+        "btn_side: obj_common PlayerSideDown 1",
+        "btn_side: obj_common PlayerSideUp",
+        "btn_jump: obj_common PlayerJump",
+        "btn_use: obj_common PlayerUse",
+        "obj_canvas_button_retry: obj_common RestartLevel",
+        "-: obj_common LoadMenu",
+        "btn_hint_use: int_panel_hint TryShowCurrent",
+        "btn_win_replay: dlg_win WatchReplay",
+        "btn_win_share_vk: dlg_win SendPostVK",
+        "btn_win_share_fb: dlg_win SendPostFB",
+        "btn_win_social: dlg_win ShowDialogAuth",
+        "-: dlg_win GoNextLevel",
+        "-: dlg_win GoRetry",
+        "btn_fail_earn: dlg_fail Earn",
+        "btn_fail_continue_key: dlg_fail TryContinueKey",
+        "btn_fail_continue_earn: dlg_fail TryContinueEarn",
+        "-: dlg_fail HideContinue",
+        "-: dlg_fail GoRetry",
+        "-: dlg_fail GoMenu",
+        "-: obj_common UpdateBorderGround",
+        "-: obj_debug Trace",
+    };
+
     public static void Setup()
     {
         Engine.Scenes["loading"] = BuildLoading;

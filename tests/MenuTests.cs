@@ -125,6 +125,8 @@ public class MenuTests
             g.Run("call int_panel_goldkey ShowDialogBank", "wait 0.5", "click btn_bank_package_2", "wait 1");
             Assert.Contains("[store] purchase of bank_package_2 failed: not paid", g.Out);
             Assert.Null(g.Find("dlg_info_active"));
+            g.Run("call model_goldkey ChangeCount 50", "call model_ads RemoveInterstitialAndBanner");
+            Assert.Contains("[host] model_goldkey has no wired ChangeCount; it offers: nothing", g.Out);
             Assert.Equal("4", g.Saved("player_info", "goldkey_count"));
             g.Run("click btn_bank_package_3", "wait 1");
             Assert.NotNull(g.Find("obj_bank_package_3"));
@@ -242,10 +244,10 @@ public class MenuTests
             Assert.True(g.Get<Toggle>("chk_settings_toggle_sound").isOn);
             Assert.True(g.Get<Toggle>("chk_settings_toggle_recording").isOn);
             Assert.True(g.Get<AudioSource>("aud_menu_theme").mute);
-            g.Run("click chk_settings_toggle_sound", "call dlg_settings ChangeToggle sound");
+            g.Run("click chk_settings_toggle_sound");
             Assert.Equal("False", g.Saved("settings", "sound"));
             Assert.All(new[] { "aud_logo", "aud_fx", "aud_get_key", "aud_revert" }, n => Assert.True(g.Get<AudioSource>(n).mute));
-            g.Run("click chk_settings_toggle_musik", "call dlg_settings ChangeToggle musik");
+            g.Run("click chk_settings_toggle_musik");
             Assert.Equal("True", g.Saved("settings", "musik"));
             Assert.False(g.Get<AudioSource>("aud_menu_theme").mute);
             Assert.True(g.Get<AudioSource>("aud_logo").mute);
