@@ -24,7 +24,7 @@ namespace ChartboostSDK
 
     public enum CBImpressionError
     {
-        Internal, NoAdFound
+        NoAdFound
     }
 
     public class CBInPlay

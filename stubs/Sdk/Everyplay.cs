@@ -1,5 +1,5 @@
 // Stand-in for the Everyplay gameplay-recording SDK: it keeps a real recording state (recording,
-// paused, stopped) and the last metadata, and prints one line per change.
+// paused, stopped) and prints one line per change, the metadata included.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,14 +8,12 @@ public static class Everyplay
 {
     static bool recording;
     static bool paused;
+    static int recordings;
 
     /// <summary>Whether this device can record; the host may say it can't.</summary>
     public static bool RecordingSupported = true;
-    public static Dictionary<string, object> Metadata { get; private set; } = new Dictionary<string, object>();
-    public static int MaxRecordingMinutes { get; private set; }
-    public static int Recordings { get; private set; }
 
-    public static void SetMaxRecordingMinutesLength(int minutes) { MaxRecordingMinutes = minutes; }
+    public static void SetMaxRecordingMinutesLength(int minutes) { }
     public static bool IsSupported() { return true; }
     public static bool IsRecordingSupported() { return RecordingSupported; }
     public static bool IsRecording() { return recording; }
@@ -30,7 +28,7 @@ public static class Everyplay
 
     public static void StopRecording()
     {
-        if (recording) Recordings++;
+        if (recording) recordings++;
         recording = paused = false;
         Console.WriteLine("[everyplay] recording stopped");
     }
@@ -51,13 +49,12 @@ public static class Everyplay
 
     public static void SetMetadata(Dictionary<string, object> data)
     {
-        Metadata = new Dictionary<string, object>(data);
         Console.WriteLine("[everyplay] metadata " + string.Join(", ", data.Select(p => p.Key + "=" + p.Value)));
     }
 
     public static void PlayLastRecording()
     {
-        Console.WriteLine(Recordings > 0 ? "[everyplay] playing the last recording" : "[everyplay] no recording to play");
+        Console.WriteLine(recordings > 0 ? "[everyplay] playing the last recording" : "[everyplay] no recording to play");
     }
 
     public static void Show()

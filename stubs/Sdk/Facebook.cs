@@ -20,7 +20,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IShareResult : IResult
@@ -73,8 +72,7 @@ namespace Facebook.Unity
             {
                 IsLoggedIn = true;
                 Console.WriteLine("[facebook] logged in");
-                AccessToken token = new AccessToken { ExpirationTime = DateTime.Now.AddDays(60) };
-                if (callback != null) callback(new Result { RawResult = "{\"access_token\":\"stand-in\"}", AccessToken = token });
+                if (callback != null) callback(new Result());
             });
         }
 

@@ -8,13 +8,13 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable, NonConsumable }
 
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
 
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined, UserCancelled, Unknown }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
     /// <summary>The stand-in's own switches, for tests only: the store never pays on its own.</summary>
     public static class Store
@@ -59,7 +59,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             string storeId = storeIDs.Select(p => p.Value).FirstOrDefault() ?? id;
-            products.Add(new Product(new ProductDefinition { id = id, storeSpecificId = storeId, type = type }));
+            products.Add(new Product(new ProductDefinition { id = id, storeSpecificId = storeId }));
             return this;
         }
     }
@@ -68,7 +68,6 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; internal set; }
         public string storeSpecificId { get; internal set; }
-        public ProductType type { get; internal set; }
     }
 
     /// <summary>The store's catalogue entry; the stand-in knows no prices.</summary>

@@ -5,7 +5,7 @@ public class WeChatPluginScript : MonoBehaviour
 {
     public enum imageUploadType
     {
-        TYPE_TEXTURE, TYPE_URL
+        TYPE_TEXTURE
     }
 
     public bool m_isMomentsSupported;

@@ -23,15 +23,13 @@ namespace UnityEngine
         List<AnimationEvent> events = new List<AnimationEvent>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public string state { get; private set; }
-        public string lastTrigger { get; private set; }
 
         public void AddEvent(string parameter, bool value, string method, float delay, GameObject receiver = null)
         {
             events.Add(new AnimationEvent { Parameter = parameter, Value = value, Method = method, Delay = delay, Receiver = receiver });
         }
 
-        public bool GetBool(string name)
+        bool GetBool(string name)
         {
             return bools.TryGetValue(name, out bool v) && v;
         }
@@ -43,14 +41,13 @@ namespace UnityEngine
             if (changed) Fire(name, value);
         }
 
+        /// <summary>Triggers and states only choose clips, which are missing art.</summary>
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
         }
 
         public void Play(string stateName)
         {
-            state = stateName;
         }
 
         void Start()
@@ -83,7 +80,7 @@ namespace UnityEngine
     {
         public bool mute { get; set; }
         public bool isPlaying { get; private set; }
-        public bool paused { get; private set; }
+        bool paused;
 
         public void Play() { isPlaying = true; paused = false; }
         public void Stop() { isPlaying = false; paused = false; }
@@ -134,7 +131,6 @@ namespace UnityEngine
         }
 
         public GameObject gameObject { get; private set; }
-        public Collider2D collider { get { return gameObject.GetComponent<Collider2D>(); } }
     }
 
     public class ParticleSystem : Component

@@ -44,7 +44,6 @@ namespace UnityEngine
         /// <summary>One frame: Start, FixedUpdate, Update, timers, coroutines, LateUpdate, OnGUI, then frame end.</summary>
         public static void Frame()
         {
-            Time.frameCount++;
             Time.time += Time.deltaTime;
             List<Action> answers = new List<Action>(nextFrame);
             nextFrame.Clear();
@@ -61,7 +60,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs an outside answer (an SDK callback) at the start of the next frame.</summary>
-        public static void Later(Action answer)
+        internal static void Later(Action answer)
         {
             nextFrame.Add(answer);
         }

@@ -115,10 +115,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>A RectTransform among the types makes it a UI object.</summary>
         public GameObject(string name, params Type[] types)
         {
@@ -163,7 +159,7 @@ namespace UnityEngine
             return (T)(object)GetComponent(typeof(T));
         }
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             return components.FirstOrDefault(c => type.IsInstanceOfType(c));
         }
@@ -187,7 +183,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             Component c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
@@ -245,11 +241,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            gameObject.SendMessage(methodName, value);
         }
 
         /// <summary>A copy for Instantiate that shares no mutable state with this one.</summary>
@@ -353,7 +344,7 @@ namespace UnityEngine
             return children[index];
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return up == null ? this : up.root; }
         }

@@ -32,8 +32,8 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public override string ToString() { return "(" + x.ToString("0.##") + ", " + y.ToString("0.##") + ", " + z.ToString("0.##") + ")"; }
@@ -51,7 +51,7 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+        internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
         /// <summary>Rotation by z, then x, then y degrees, as the engine composes Euler angles.</summary>
         public static Quaternion Euler(Vector3 euler)
@@ -66,7 +66,7 @@ namespace UnityEngine
             return new Quaternion(ax * s, ay * s, az * s, (float)Math.Cos(half));
         }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
@@ -126,7 +126,7 @@ namespace UnityEngine
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Clamp01(float t) { return t < 0f ? 0f : t > 1f ? 1f : t; }
+        static float Clamp01(float t) { return t < 0f ? 0f : t > 1f ? 1f : t; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
 
@@ -144,15 +144,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; set; } = 0.02f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
+        internal static float fixedDeltaTime = 0.02f;
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
     }
 
     public enum KeyCode
     {
-        None, Escape, Space, Return, LeftArrow, RightArrow, UpArrow, DownArrow
+        Escape
     }
 
     public static class Input
@@ -170,7 +168,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor
+        OSXEditor, OSXPlayer, IPhonePlayer, LinuxPlayer
     }
 
     public enum NetworkReachability
