@@ -168,14 +168,25 @@ public static class Scenes
         return script;
     }
 
-    static void LockAndBlackout(GameObject canvas, out BlackoutManager blackout)
+    /// <summary>
+    /// The opening both scenes share: the canvas with the input lock and the blackout, obj_common
+    /// with the scene's controller and the text parser, the models, and the sounds' holder.
+    /// </summary>
+    static T Opening<T>(string scene, out GameObject canvas, out BlackoutManager blackout, out GameObject sounds) where T : MonoBehaviour
     {
+        canvas = Ui("canvas_" + scene);
         Ui("Lock", canvas);
         GameObject b = Ui("obj_blackout", canvas);
         b.AddComponent<Image>();
         b.AddComponent<Animator>().AddEvent("hide", true, "Stop", 0.5f);
         b.AddComponent<Locking>();
         blackout = b.AddComponent<BlackoutManager>();
+        GameObject common = Make("obj_common");
+        T controller = common.AddComponent<T>();
+        common.AddComponent<GameXmlParser>();
+        Models(null, scene == "level");
+        sounds = Make("obj_sounds");
+        return controller;
     }
 
     static void Models(GameObject parent, bool level)
@@ -252,15 +263,10 @@ public static class Scenes
 
     static void BuildMenu()
     {
-        GameObject canvas = Ui("canvas_menu");
+        GameObject canvas, sounds;
         BlackoutManager blackout;
-        LockAndBlackout(canvas, out blackout);
-        GameObject common = Make("obj_common");
-        Menu menu = common.AddComponent<Menu>();
-        common.AddComponent<GameXmlParser>();
-        Models(null, false);
+        Menu menu = Opening<Menu>("menu", out canvas, out blackout, out sounds);
         Make("Chartboost").AddComponent<ModelChartboost>();
-        GameObject sounds = Make("obj_sounds");
         AudioSource theme = Sound("aud_menu_theme", sounds, "musik");
         AudioSource logoSound = Sound("aud_logo", sounds, "sound");
         Sound("aud_fx", sounds, "sound");
@@ -365,20 +371,15 @@ public static class Scenes
 
     static void BuildLevel()
     {
-        GameObject canvas = Ui("canvas_level");
+        GameObject canvas, sounds;
         BlackoutManager blackout;
-        LockAndBlackout(canvas, out blackout);
-        GameObject common = Make("obj_common");
-        GameController game = common.AddComponent<GameController>();
-        common.AddComponent<GameXmlParser>();
-        PlayerController player = common.AddComponent<PlayerController>();
-        Models(null, true);
-        GameObject sounds = Make("obj_sounds");
+        GameController game = Opening<GameController>("level", out canvas, out blackout, out sounds);
+        PlayerController player = game.gameObject.AddComponent<PlayerController>();
         Sound("aud_level_theme", sounds, "musik").Play();
         foreach (string s in new[] { "aud_level_fail", "aud_level_win", "aud_jump", "aud_get_item", "aud_fell_down", "aud_destroy_2", "aud_get_key", "aud_fx" })
             Sound(s, sounds, "sound");
 
-        game.gameController = common;
+        game.gameController = game.gameObject;
         game.objBlackout = blackout;
         Make("obj_field_game");
         Make("fx_player_train");
