@@ -92,7 +92,7 @@ public class DataTests : IDisposable
     }
 
     [Fact]
-    public void TheEditorWritesALevelDocumentRowByRow()
+    public void ALevelTheEditorWritesLoadsInTheGame()
     {
         string path = Path.Combine(folder, "StreamingAssets", "level2.data");
         File.WriteAllText(path, "old");

@@ -133,12 +133,6 @@ namespace UnityEngine
             MethodInfo m = Method(target.GetType(), name);
             if (m == null) return false;
             ParameterInfo[] ps = m.GetParameters();
-            if (arg != null && ps.Length == 0)
-            {
-                m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == 1) ?? m;
-                ps = m.GetParameters();
-            }
             object[] args = new object[ps.Length];
             for (int i = 0; i < ps.Length; i++)
             {
@@ -187,10 +181,13 @@ namespace UnityEngine
         /// <summary>The enabled scripts of active objects, in execution order then creation order.</summary>
         static List<Behaviour> Live(bool started)
         {
-            return Objects.Where(g => !g.dying && g.activeInHierarchy).SelectMany(g => g.Behaviours())
-                .Where(b => b.enabled && b.awoken && (!started || b.started))
-                .OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int o) ? o : 0)
-                .ThenBy(b => b.gameObject.index).ToList();
+            return InOrder(Objects.Where(g => !g.dying && g.activeInHierarchy).SelectMany(g => g.Behaviours())
+                .Where(b => b.enabled && b.awoken && (!started || b.started)));
+        }
+
+        static List<Behaviour> InOrder(IEnumerable<Behaviour> scripts)
+        {
+            return scripts.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int o) ? o : 0).ThenBy(b => b.gameObject.index).ToList();
         }
 
         static void RunStarts()
@@ -294,9 +291,7 @@ namespace UnityEngine
             {
                 Building = false;
             }
-            List<Behaviour> made = Objects.Where(g => g.index > first && g.activeInHierarchy).SelectMany(g => g.Behaviours())
-                .OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int o) ? o : 0).ThenBy(b => b.gameObject.index).ToList();
-            foreach (Behaviour b in made) Enable(b);
+            foreach (Behaviour b in InOrder(Objects.Where(g => g.index > first && g.activeInHierarchy).SelectMany(g => g.Behaviours()))) Enable(b);
         }
     }
 
