@@ -61,6 +61,7 @@ public static class Scenes
         "-: dlg_authentication Hide",
         "btn_side: obj_common PlayerSideDown 1",
         "btn_side: obj_common PlayerSideUp",
+        "-: obj_common PlayerSideNavigation",
         "btn_jump: obj_common PlayerJump",
         "btn_use: obj_common PlayerUse",
         "obj_canvas_button_retry: obj_common RestartLevel",
@@ -184,22 +185,22 @@ public static class Scenes
         GameObject common = Make("obj_common");
         T controller = common.AddComponent<T>();
         common.AddComponent<GameXmlParser>();
-        Models(null, scene == "level");
+        Models(scene == "level");
         sounds = Make("obj_sounds");
         return controller;
     }
 
-    static void Models(GameObject parent, bool level)
+    static void Models(bool level)
     {
-        Make("model_level", parent).AddComponent<ModelLevel>();
-        Make("model_logic", parent).AddComponent<ModelLogic>();
-        Make("model_goldkey", parent).AddComponent<ModelGoldkey>();
-        Make("model_settings", parent).AddComponent<ModelSettings>();
-        Make("model_everyplay", parent).AddComponent<ModelEveryplay>();
-        Make("model_notification", parent).AddComponent<ModelNotification>();
-        Make("model_connection", parent).AddComponent<ModelConnection>();
-        Make("model_ads", parent).AddComponent<RewardsAds>();
-        if (!level) Make("model_purchasing", parent).AddComponent<Purchaser>();
+        Make("model_level").AddComponent<ModelLevel>();
+        Make("model_logic").AddComponent<ModelLogic>();
+        Make("model_goldkey").AddComponent<ModelGoldkey>();
+        Make("model_settings").AddComponent<ModelSettings>();
+        Make("model_everyplay").AddComponent<ModelEveryplay>();
+        Make("model_notification").AddComponent<ModelNotification>();
+        Make("model_connection").AddComponent<ModelConnection>();
+        Make("model_ads").AddComponent<RewardsAds>();
+        if (!level) Make("model_purchasing").AddComponent<Purchaser>();
     }
 
     static void GoldkeyPanel(GameObject canvas)

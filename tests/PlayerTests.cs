@@ -62,9 +62,12 @@ public class PlayerTests
             g.Run("call obj_common PlayerSideDown -1", "wait 0.1");
             Assert.Equal(-6.5f, Velocity(g).x, 3);
             Assert.True(player.localScale.x < 0);
-            g.Run("call obj_common PlayerSideUp", "wait 0.1");
+            g.Run("call obj_common PlayerSideNavigation 1", "wait 0.1");
+            Assert.Equal(6.5f, Velocity(g).x, 3);
+            Assert.True(player.localScale.x > 0);
+            g.Run("call obj_common PlayerSideUp", "call obj_common PlayerSideNavigation -1", "wait 0.1");
             Assert.Equal(0f, Velocity(g).x);
-            Assert.True(player.localScale.x < 0);
+            Assert.True(player.localScale.x > 0);
             g.Run("touch check_ground_head " + Ground, "call obj_common PlayerJump", "wait 0.02");
             Assert.Equal(10.66f, Velocity(g).y, 2);
             Assert.True(g.Get<AudioSource>("aud_jump").isPlaying);
