@@ -159,8 +159,8 @@ public class FBHandler : Singleton <FBHandler> {
 				objInfo = GameObject.Find("dlg_info");
 				if (objInfo != null) {
 					dlgInfo = objInfo.GetComponent<DialogInfo>();
+					dlgInfo.Show("str_vkhandler_post");
 				}
-				dlgInfo.Show("str_vkhandler_post");
 				modelDev2Dev.AnalyticsPostingSocialNetwork("fb", "Share Level Complete");
 			}
 		}

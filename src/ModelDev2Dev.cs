@@ -43,10 +43,9 @@ public class ModelDev2Dev : MonoBehaviour {
 	}
 	
 	public void AnalyticsInAppPurchases(string purchaseId, string purchaseType, int purchaseAmount, decimal purchasePrice, string purchaseCurrency, string localizedPriceString) {
-		// The price goes to the SDK as Int16, rounded to the nearest even value, so 1.5 becomes 2
-		// and 2.5 becomes 2. Prices above 32767 throw OverflowException. The custom event keeps
-		// the price as a float.
-		DevToDev.Analytics.InAppPurchase (purchaseId, purchaseType, purchaseAmount, Convert.ToInt16 (purchasePrice), purchaseCurrency);
+		// The price goes to the SDK as Int32, rounded to the nearest even value, so 1.5 becomes 2
+		// and 2.5 becomes 2. The custom event keeps the price as a float.
+		DevToDev.Analytics.InAppPurchase (purchaseId, purchaseType, purchaseAmount, Convert.ToInt32 (purchasePrice), purchaseCurrency);
 		
 		string eventName = "CustomEventInAppPurchases";
 		var eventParams = new DevToDev.CustomEventParams();

@@ -43,9 +43,8 @@ public class ModelLogic : MonoBehaviour {
 	{
 		string parStr = levelData.GetValue (typeFile, nameFile, category_name, variable);
 		if (parStr != string.Empty) {
-			// float.Parse uses the current culture, so the decimal separator in the file has to
-			// match it.
-			value = float.Parse (parStr);
+			// The file is read with the invariant culture, whatever the device's locale.
+			value = float.Parse (parStr, System.Globalization.CultureInfo.InvariantCulture);
 			return true;
 		} else {
 			value = 0.0f;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Common;
@@ -89,6 +90,16 @@ public class DataTests : IDisposable
         Game.Near(-2.56f + 1.28f, hint.PosY);
         Game.Near(2f, hint.TargetX);
         Game.Near(1f, hint.TargetY);
+
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            LevelXmlParser comma = new LevelXmlParser();
+            comma.LoadLevelFromXml("level1");
+            Game.Near(12.8f - 2 * 1.28f, comma.GetHintList().Single().PosX);
+        }
+        finally { CultureInfo.CurrentCulture = before; }
     }
 
     [Fact]
@@ -99,7 +110,10 @@ public class DataTests : IDisposable
         parser.OpenXmlDocument("level2");
         parser.WriteElement("P001", 0, 0);
         parser.WriteElement("G001", 0, 1);
-        parser.WriteElement("HINT_JUMP", 2, 1);
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { parser.WriteElement("HINT_JUMP", 2.5f, 1); }
+        finally { CultureInfo.CurrentCulture = before; }
         parser.CloseCurrentXmlDocument();
 
         LevelXmlParser game = new LevelXmlParser();
@@ -110,7 +124,7 @@ public class DataTests : IDisposable
         Assert.Equal("G001", game.GetElementId(0, 1));
         levelData hint = game.GetHintList().Single();
         Assert.Equal("HINT_JUMP", hint.Id);
-        Game.Near(2f, hint.PosX);
+        Game.Near(2.5f, hint.PosX);
         Game.Near(-1f, hint.TargetX);
     }
 

@@ -113,6 +113,9 @@ public class MenuTests
             g.Run("click btn_bank_package_2", "wait 1");
             Assert.Equal("40", g.Saved("player_info", "goldkey_count"));
             Assert.Equal("40", g.Text("txt_panel_goldkey_count"));
+
+            g.Get<ModelDev2Dev>("model_dev2dev").AnalyticsInAppPurchases("t1", "bank_package_2", 1, 49999m, "IDR", "Rp 49.999");
+            Assert.Contains("[analytics] in-app purchase bank_package_2 x1 49999 IDR", g.Out);
         }
     }
 

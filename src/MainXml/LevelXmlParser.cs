@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -131,22 +132,22 @@ namespace MainXml
                         }
                         else if (rowNode.LocalName == "pos_x")
                         {
-                            // Parsed with the current culture, the same culture WriteElement uses
+                            // Parsed with the invariant culture, the same culture WriteElement uses
                             // when it formats these numbers.
-                            level_element.pos_x = float.Parse( rowNode.InnerText);
+                            level_element.pos_x = float.Parse( rowNode.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (rowNode.LocalName == "pos_y")
                         {
-                            level_element.pos_y = float.Parse(rowNode.InnerText);
+                            level_element.pos_y = float.Parse(rowNode.InnerText, CultureInfo.InvariantCulture);
                         }
 
                         else if (rowNode.LocalName == "target_x")
                         {
-                            level_element.target_x = float.Parse(rowNode.InnerText);
+                            level_element.target_x = float.Parse(rowNode.InnerText, CultureInfo.InvariantCulture);
                         }
                         else if (rowNode.LocalName == "target_y")
                         {
-                            level_element.target_y = float.Parse(rowNode.InnerText);
+                            level_element.target_y = float.Parse(rowNode.InnerText, CultureInfo.InvariantCulture);
                         }
                     }
 
@@ -328,8 +329,8 @@ namespace MainXml
             XmlElement pos_x_element = currentDocument.CreateElement("pos_x");
             XmlElement pos_y_element = currentDocument.CreateElement("pos_y");
             XmlText id_text = currentDocument.CreateTextNode(new_id);
-            XmlText x_text = currentDocument.CreateTextNode(new_x.ToString());
-            XmlText y_text = currentDocument.CreateTextNode(new_y.ToString());
+            XmlText x_text = currentDocument.CreateTextNode(new_x.ToString(CultureInfo.InvariantCulture));
+            XmlText y_text = currentDocument.CreateTextNode(new_y.ToString(CultureInfo.InvariantCulture));
             id_element.AppendChild(id_text);
             pos_x_element.AppendChild(x_text);
             pos_y_element.AppendChild(y_text);
