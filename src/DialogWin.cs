@@ -121,9 +121,13 @@ public class DialogWin : MonoBehaviour {
 		if (enableEveryPlay) {
 			count++;
 		}
-		// This condition is always true, so the social slot is always counted; exactly one of the
-		// share buttons or the social button takes it, even with both networks logged in.
+		// This condition is always true, so the social slot is always counted: a share button or
+		// the social button takes it, and with both networks logged in the second share button
+		// takes one more.
 		if (isLogInVK || isLoginFB || (!isLogInVK && !isLoginFB)) {
+			count++;
+		}
+		if (isLogInVK && isLoginFB) {
 			count++;
 		}
 		// Buttons are spaced 160 apart around zero, e.g. count 2 gives center 0.5, so positions

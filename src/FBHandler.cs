@@ -147,7 +147,7 @@ public class FBHandler : Singleton <FBHandler> {
 				return;
 			}
 		}
-		else if (result.ToString().Contains("posted"))
+		if (result.ToString().Contains("posted"))
 		{
 			var dict = FyberPlugin.LitJson.JsonMapper.ToObject(result.RawResult);
 			bool isPosted = Convert.ToBoolean(dict["posted"].ToString());

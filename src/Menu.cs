@@ -132,9 +132,9 @@ public class Menu : MonoBehaviour {
 	
 	void Update () {
 		ScrollUpdate ();
-		// GetKey is true on every frame the key is held, so Show is called repeatedly while Escape
-		// stays down.
-		if (Input.GetKey(KeyCode.Escape )) { 
+		// GetKeyDown is true only on the frame the key goes down, so holding Escape shows the
+		// dialog once.
+		if (Input.GetKeyDown(KeyCode.Escape )) { 
 			List<ButtonSettings> buttons = new List<ButtonSettings>();
 			ButtonSettings btn1;
 			btn1.Id = "left";

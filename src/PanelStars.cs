@@ -163,6 +163,6 @@ public class PanelStars : MonoBehaviour {
 		if (roundScore > timeStars2) {
 			objStar2.SetActive (false);
 		}
-		timerValue.text = objController.TimeFormat (currentRoundTime);
+		timerValue.text = objController.TimeFormat (roundScore);
 	}
 }

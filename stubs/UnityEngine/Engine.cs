@@ -16,6 +16,7 @@ namespace UnityEngine
         /// <summary>Script execution order by type, lower first (the editor's project setting).</summary>
         public static Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
         public static HashSet<KeyCode> Keys = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> KeysBefore = new HashSet<KeyCode>();
         public static bool QuitRequested;
         /// <summary>Exceptions thrown by scripts; like the editor, the frame goes on after each.</summary>
         public static List<Exception> Errors = new List<Exception>();
@@ -239,6 +240,7 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
+            KeysBefore = new HashSet<KeyCode>(Keys);
             if (PendingAsync != null)
             {
                 if (PendingAsync.progress >= 1f)

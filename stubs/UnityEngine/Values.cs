@@ -157,6 +157,8 @@ namespace UnityEngine
     {
         /// <summary>True on every frame the key is held.</summary>
         public static bool GetKey(KeyCode key) { return Engine.Keys.Contains(key); }
+        /// <summary>True only on the frame the key goes down.</summary>
+        public static bool GetKeyDown(KeyCode key) { return Engine.Keys.Contains(key) && !Engine.KeysBefore.Contains(key); }
         public static Vector3 mousePosition { get; set; }
     }
 
