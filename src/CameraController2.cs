@@ -4,7 +4,7 @@ public class CameraController2 : MonoBehaviour
 {
 	const float offsetY = 0.3f;
 	const float maximumDistance = 2f;
-	const float playerVelocity = 16f;
+	const float followSpeed = 16f;
 	const float paralaxCount1 = 0.8f;
 	public GameController gameController;
 	public GameObject player;
@@ -46,10 +46,10 @@ public class CameraController2 : MonoBehaviour
 	
 	void Update()
 	{
-		// Moves half of eight times the gap per second, an exponential follow whose speed doesn't
-		// depend on frame rate.
-		movementX = playerVelocity * Time.deltaTime * (player.transform.position.x - transform.position.x) / 2;
-		movementY = playerVelocity * Time.deltaTime * (player.transform.position.y + offsetY - transform.position.y) / 2;			
+		// Moves eight times the gap per second (half of followSpeed), an exponential follow whose
+		// speed doesn't depend on frame rate.
+		movementX = followSpeed * Time.deltaTime * (player.transform.position.x - transform.position.x) / 2;
+		movementY = followSpeed * Time.deltaTime * (player.transform.position.y + offsetY - transform.position.y) / 2;			
 		
 		newPosX = transform.position.x + movementX;
 		newPosY = transform.position.y + movementY;

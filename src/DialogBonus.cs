@@ -69,15 +69,15 @@ public class DialogBonus : MonoBehaviour
 	
 	public void ChoiseBonus()
 	{
-		float t1 = 0.5f;
-		float t2 = 0.3f;
+		float delay = 0.5f;
+		float timeStep = 0.3f;
 		// Picks 1, 2 or 3 keys with equal chance.
 		int r = Random.Range(0, 3);
 		int count = packages[r];
 
 		// Waits one initial delay plus one step per key, so 3 keys gives 0.5 + 0.9 = 1.4 seconds
 		// before closing.
-		float t3 = t1 + t2 * count;
+		float duration = delay + timeStep * count;
 		
 		// Blocks input until ChoiseBonusEnd, so the bonus can't be picked twice.
 		objLock.Lock();
@@ -87,9 +87,9 @@ public class DialogBonus : MonoBehaviour
 		
 		// The stored count changes at once; the panel animation only catches the display up.
 		modelGoldkey.ChangeCount(count);
-		pnlGoldKey.UpdateCountAnimated(count, null, t2, t1);
+		pnlGoldKey.UpdateCountAnimated(count, null, timeStep, delay);
 		
-		Invoke("ChoiseBonusEnd", t3);
+		Invoke("ChoiseBonusEnd", duration);
 	}
 	
 	public void ChoiseBonusEnd()

@@ -343,7 +343,7 @@ public class DialogWin : MonoBehaviour {
 
 	public void SendPostVK() {
 		if (modelConnection.IsNetworkAvailable()) {
-			string level_lost = "-";
+			string level_number = "-";
 			string stars_count = "-";
 			string time = "-";
 
@@ -351,13 +351,13 @@ public class DialogWin : MonoBehaviour {
 			// Level, Stars and Time are filled only by Show, so sharing before Show leaves value
 			// null and ToString throws.
 			everyplayMetadata.TryGetValue("Level", out value);
-			level_lost = value.ToString();
+			level_number = value.ToString();
 			everyplayMetadata.TryGetValue("Stars", out value);
 			stars_count = value.ToString();
 			everyplayMetadata.TryGetValue("Time", out value);
 			time = value.ToString();
 
-			string message =  analitics_event_name + " level " + level_lost + ", stars: " + stars_count + ", time: " + time;
+			string message =  analitics_event_name + " level " + level_number + ", stars: " + stars_count + ", time: " + time;
 			vkHandler.VkShare(message);
 			btnShareVK.SetActive(false);
 		} else {
@@ -367,19 +367,19 @@ public class DialogWin : MonoBehaviour {
 
 	public void SendPostFB() {
 		if (modelConnection.IsNetworkAvailable()) {
-			string level_lost = "-";
+			string level_number = "-";
 			string stars_count = "-";
 			string time = "-";
 
 			object value;
 			everyplayMetadata.TryGetValue("Level", out value);
-			level_lost = value.ToString();
+			level_number = value.ToString();
 			everyplayMetadata.TryGetValue("Stars", out value);
 			stars_count = value.ToString();
 			everyplayMetadata.TryGetValue("Time", out value);
 			time = value.ToString();
 
-			string message =  analitics_event_name + " level " + level_lost + ", stars: " + stars_count + ", time: " + time;
+			string message =  analitics_event_name + " level " + level_number + ", stars: " + stars_count + ", time: " + time;
 			fbHandler.SharePost(Application.productName.ToString(), message);
 			btnShareFB.SetActive(false);
 		} else {

@@ -1055,13 +1055,13 @@ public class GameController : MonoBehaviour {
     /// Клонирует дополнительный объект и делает его дочерним к элементу
     /// </summary>
     /// <param name="sample"></param>
-    /// <param name="curent_element"></param>
+    /// <param name="parent_element"></param>
     /// <param name="posfix"></param>
-    private void CloneGroundExtra(GameObject sample, GameObject curent_element, string posfix)
+    private void CloneGroundExtra(GameObject sample, GameObject parent_element, string posfix)
     {
-        Transform parentTransform = curent_element.transform;
+        Transform parentTransform = parent_element.transform;
         GameObject current_element = (GameObject)Instantiate(sample);
-        current_element.name = curent_element.name + posfix;
+        current_element.name = parent_element.name + posfix;
         current_element.transform.SetParent(parentTransform, false);
     }
 
@@ -1442,18 +1442,18 @@ public class GameController : MonoBehaviour {
         // получить начальную позицию
         int _x = x;
         int _y = y;
-        int i1 = 0;
-        string ti;
+        int count_back = 0;
+        string target_id;
         // The loops run until GetElementId returns a non-ground id, so they rely on out-of-range
         // coordinates giving an id without "G".
         do
         {
-            i1++;
+            count_back++;
             _x -= delta_x;
             _y -= delta_y;
-            ti = levelData.GetElementId(_x, _y);
+            target_id = levelData.GetElementId(_x, _y);
         }
-        while (IsConstainsGround(ti));
+        while (IsConstainsGround(target_id));
 
         // The backward walk stops on the first non-ground cell, so stepping forward once gives the
         // first ground cell of the run.
@@ -1463,22 +1463,22 @@ public class GameController : MonoBehaviour {
         // получить конечную позицию
         _x = x;
         _y = y;
-        // i2 starts at -1 so the first forward step, which always runs, counts as zero extra cells
-        // when the next cell is not ground.
-        int i2 = -1;
+        // count_forward starts at -1 so the first forward step, which always runs, counts as zero
+        // extra cells when the next cell is not ground.
+        int count_forward = -1;
         do
         {
-            i2++;
+            count_forward++;
             _x += delta_x;
             _y += delta_y;
-            ti = levelData.GetElementId(_x, _y);
+            target_id = levelData.GetElementId(_x, _y);
         }
-        while (IsConstainsGround(ti));
+        while (IsConstainsGround(target_id));
 
         // Size counts the start cell plus ground cells found in both directions. Example: ground
-        // at x=3..6, start x=5: the left walk steps twice (i1=2) and the right walk once (i2=1),
-        // so size is 3 and target_x is 4, not the run's true start of 3 or its length of 4.
-        target_size = i1 + i2;
+        // at x=3..6, start x=5: the left walk stops at x=2 (count_back=3) and the right walk at
+        // x=7 (count_forward=1), so target_x is 3 and size is 4.
+        target_size = count_back + count_forward;
     }
 
 
@@ -2115,8 +2115,8 @@ public class GameController : MonoBehaviour {
 
     public string TimeFormat(int time)
     {
-        // This is whole minutes despite the name. Example: 125 gives "2:05".
-        int milliseconds = time / 60;
+        // Example: 125 gives "2:05".
+        int minutes = time / 60;
         int seconds = time % 60;
         string sec = seconds.ToString();
         if (seconds < 10)
@@ -2125,7 +2125,7 @@ public class GameController : MonoBehaviour {
         }
 
 
-        return "" + milliseconds + ":" + sec;
+        return "" + minutes + ":" + sec;
     }
 
     public void TickTimerInterstitial()

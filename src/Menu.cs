@@ -349,11 +349,11 @@ public class Menu : MonoBehaviour {
 	public void UnlockWorldAnim(int number_world) {
 		// Re-enables the current level that CheckActiveWorldLock disabled.
 		SetActiveLevelButton (maxPlayerLevel, maxPlayerScreen, true);
-		GameObject btnCurLevel = GameObject.Find ("scr_" + number_world + "_lock");
-		if (btnCurLevel != null) {
-			btnCurLevel.SetActive(false);
-			Vector3 pos = new Vector3 (btnCurLevel.transform.position.x, btnCurLevel.transform.position.y, btnCurLevel.transform.position.z);
-			Quaternion rot = btnCurLevel.transform.rotation;
+		GameObject worldLock = GameObject.Find ("scr_" + number_world + "_lock");
+		if (worldLock != null) {
+			worldLock.SetActive(false);
+			Vector3 pos = new Vector3 (worldLock.transform.position.x, worldLock.transform.position.y, worldLock.transform.position.z);
+			Quaternion rot = worldLock.transform.rotation;
 			GameObject fx_revert = Instantiate (fxOpenWorld, pos, rot) as GameObject;
 			fx_revert.name = "fx_unlock_world";
 			// The effect cleans itself up after 5 seconds.
@@ -549,8 +549,8 @@ public class Menu : MonoBehaviour {
 				GameObject unlockLvl = GameObject.Find("btn_lvl_" + value);
 				Vector3 pos = new Vector3(unlockLvl.transform.position.x, unlockLvl.transform.position.y, unlockLvl.transform.position.z);
 				Quaternion rot = unlockLvl.transform.rotation;
-				GameObject fx_unlock_world = Instantiate(fxFanfare, pos, rot) as GameObject;
-				fx_unlock_world.name = "fx_unlock_level";
+				GameObject fx_fanfare = Instantiate(fxFanfare, pos, rot) as GameObject;
+				fx_fanfare.name = "fx_unlock_level";
 				Invoke("TryDestroyUnlockAnim", duration);
 				ChectTutorial(value);
 			}

@@ -45,10 +45,10 @@ public class PanelBonus : MonoBehaviour {
 	{
 		if (freeRewardTimerWork) {
 			freeRewardTime -= Time.deltaTime;
-			int roundScore = Mathf.FloorToInt(freeRewardTime);
+			int roundTime = Mathf.FloorToInt(freeRewardTime);
 			// The label is refreshed only when the time falls within 0.1 s of a whole second, not
 			// every step.
-			if (System.Math.Abs (roundScore - freeRewardTime) < 0.1f) {
+			if (System.Math.Abs (roundTime - freeRewardTime) < 0.1f) {
 				SetTextCounter (freeRewardTime);
 			}
 			if (freeRewardTime <= 0) {

@@ -119,12 +119,12 @@ public class PanelStars : MonoBehaviour {
 			return;
 		}
 		if (isTimerWork) {
-			int roundScore = Mathf.RoundToInt(currentTime);
+			int roundTime = Mathf.RoundToInt(currentTime);
 			// The bars and seconds refresh only near whole seconds. At 60 fps one frame is about
 			// 0.017 s, which fits the 0.04 window, but a slow frame can skip a second.
-			if (Mathf.Abs (currentTime - roundScore) < 0.04) {
+			if (Mathf.Abs (currentTime - roundTime) < 0.04) {
 				UpdateTime();
-				currentRoundTime = roundScore;
+				currentRoundTime = roundTime;
 			}
 		
 			currentTime += Time.deltaTime;
@@ -134,7 +134,7 @@ public class PanelStars : MonoBehaviour {
 	private void UpdateTime ()
 	{
 		float timeCur = currentTime;
-		int roundScore = Mathf.RoundToInt (currentTime);
+		int roundTime = Mathf.RoundToInt (currentTime);
 
 		if (timeCur <= timeStars3) {
 			barFill1.fillAmount = timeCur / timeStars3;
@@ -157,12 +157,12 @@ public class PanelStars : MonoBehaviour {
 		}
 		// Stars are lost, not gained: once the rounded time passes a threshold, that star object
 		// is hidden.
-		if (roundScore > timeStars3) {
+		if (roundTime > timeStars3) {
 			objStar3.SetActive (false);
 		}
-		if (roundScore > timeStars2) {
+		if (roundTime > timeStars2) {
 			objStar2.SetActive (false);
 		}
-		timerValue.text = objController.TimeFormat (roundScore);
+		timerValue.text = objController.TimeFormat (roundTime);
 	}
 }
