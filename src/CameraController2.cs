@@ -33,7 +33,7 @@ public class CameraController2 : MonoBehaviour
 		levelHeight = gameController.GetLevelHeight();
 		// Half the visible width in world units is aspect ratio times orthographic size, so 16:9
 		// at size 4 gives about 7.11.
-		sizeCameraX = (float)Screen.width / (float)Screen.height * GetComponent<Camera>().orthographicSize;
+		sizeCameraX = (float)Screen.width / Screen.height * GetComponent<Camera>().orthographicSize;
 		sizeCameraY = GetComponent<Camera>().orthographicSize;
 						
 		// Clamp bounds assume 1.28-unit tiles whose centres sit half a tile (0.64) inside each

@@ -302,7 +302,7 @@ public class DialogFail : MonoBehaviour {
         float timeToRecharge = objController.FreeRewardGetTime();
 
         DateTime dt = new DateTime((long)timeToRecharge);
-        dt = dt.AddSeconds((double)timeToRecharge);
+        dt = dt.AddSeconds(timeToRecharge);
 
         // With the default delta of 1, the displayed minute is one higher than the computed one.
         string stTime = dt.Hour + "h " + (dt.Minute+delta) + "m";

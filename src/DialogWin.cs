@@ -178,7 +178,7 @@ public class DialogWin : MonoBehaviour {
 			DevToDev.CustomEventParams eventParams = new DevToDev.CustomEventParams();
 			string level_name = "level" + currentLevel;
 
-			bool first_play = (bool) modelLevel.GetValue(level_name, "first_play", true);
+			bool first_play = modelLevel.GetValue(level_name, "first_play", true);
 			eventParams.AddParam("Level", currentLevel);
 			everyplayMetadata.Add("Level", currentLevel);
 
@@ -212,7 +212,7 @@ public class DialogWin : MonoBehaviour {
 
 			// Stored stars only ever rise, so a worse replay never lowers the record.
 			if (stars > oldStarsCount) {
-				modelLevel.UpdateValue(level_name, "stars_count", (int) stars);
+				modelLevel.UpdateValue(level_name, "stars_count", stars);
 			}
 
 			int newRewardCount = 0;
@@ -236,7 +236,7 @@ public class DialogWin : MonoBehaviour {
 			int diff = newRewardCount - oldRewardCount;
 
 			if (diff > 0) {
-				modelLevel.UpdateValue(level_name, "reward_count", (int) newRewardCount);
+				modelLevel.UpdateValue(level_name, "reward_count", newRewardCount);
 				modelGoldkey.ChangeCount(diff);
 				needUpdateKey = true;
 				// Kept for ShowEnd, which animates the key counter once the show animation ends.
@@ -380,7 +380,7 @@ public class DialogWin : MonoBehaviour {
 			time = value.ToString();
 
 			string message =  analitics_event_name + " level " + level_number + ", stars: " + stars_count + ", time: " + time;
-			fbHandler.SharePost(Application.productName.ToString(), message);
+			fbHandler.SharePost(Application.productName, message);
 			btnShareFB.SetActive(false);
 		} else {
 			// Network failure on Facebook reuses the VK error text key.

@@ -843,7 +843,7 @@ public class GameController : MonoBehaviour {
         Vector3 new_position = new Vector3(pos_x + offset_x, pos_y + offset_y, sample.transform.position.z);
         // Looked up on every call; obj_field_game must exist in the scene or this throws.
         Transform parentTransform = GameObject.Find("obj_field_game").transform;
-        GameObject current_element = (GameObject)Instantiate(sample);
+        GameObject current_element = Instantiate(sample);
         current_element.name = elemenName + id;
         // With false, the clone keeps its local values and the position set next is local to
         // obj_field_game.
@@ -1060,7 +1060,7 @@ public class GameController : MonoBehaviour {
     private void CloneGroundExtra(GameObject sample, GameObject parent_element, string posfix)
     {
         Transform parentTransform = parent_element.transform;
-        GameObject current_element = (GameObject)Instantiate(sample);
+        GameObject current_element = Instantiate(sample);
         current_element.name = parent_element.name + posfix;
         current_element.transform.SetParent(parentTransform, false);
     }
@@ -1505,7 +1505,7 @@ public class GameController : MonoBehaviour {
     private void CreatePolygonHorizontal(int x, int y, int size_x, Transform parent_tr)
     {
         // создание и привязывание к родителю
-        GameObject thePoly = (GameObject)Instantiate(prfGroundPolygon);
+        GameObject thePoly = Instantiate(prfGroundPolygon);
         // Named by its leftmost cell; DeleteOneLine and FixHorizontalLine rebuild this name to
         // find the collider, so both must use the run's start cell.
         thePoly.name = groundColliderName + "_" + x + "_" + y;
@@ -1525,7 +1525,7 @@ public class GameController : MonoBehaviour {
     private void CreatePolygonVertical(int x, int y, int size_y, Transform parent_tr)
     {
         // создание и привязывание к родителю
-        GameObject thePoly = (GameObject)Instantiate(prfGroundPolygon);
+        GameObject thePoly = Instantiate(prfGroundPolygon);
         // The vertical collider is untagged, unlike the horizontal one, which keeps the prefab's
         // tag; code that checks the prefab tag treats only horizontal colliders as floor.
         thePoly.tag = "Untagged";
@@ -1558,7 +1558,7 @@ public class GameController : MonoBehaviour {
         }
 
         // установка местоположения платформы к началу блоков
-        float polyPos = ((float)size_x - 1f) / 2f;
+        float polyPos = (size_x - 1f) / 2f;
         // Each cell is 1.28 units; rows grow downward, hence the negative y.
         thePoly.transform.position = new Vector3((x + polyPos) * 1.28f, -y * 1.28f);
 
@@ -1630,7 +1630,7 @@ public class GameController : MonoBehaviour {
 
 
         // установка местоположения платформы к началу блоков
-        float polyPos = ((float)size_y - 1f) / 2f;
+        float polyPos = (size_y - 1f) / 2f;
         thePoly.transform.position = new Vector3(x * 1.28f, -(y + polyPos) * 1.28f);
 
         // подготовка

@@ -171,13 +171,13 @@ public class Menu : MonoBehaviour {
 			// The final world takes the closing screen and no levels, so the loop stops here.
 			if(scr_number == scrCount)
 			{
-				GameObject _lastSampleScreen = Instantiate (lastScreenSample) as GameObject;
+				GameObject _lastSampleScreen = Instantiate (lastScreenSample);
 				_lastSampleScreen.SetActive(true);
 				_lastSampleScreen.name = "scr_" + scr_number;
 				_lastSampleScreen.transform.SetParent (GameObject.Find ("page_" + scr_number).transform, false) ;
 				break;
 			}
-			GameObject _newSampleScreen = Instantiate (screenSample) as GameObject;
+			GameObject _newSampleScreen = Instantiate (screenSample);
 			_newSampleScreen.SetActive(true);
 			_newSampleScreen.name = "scr_" + scr_number;
 			//добавить экран к панели страниц
@@ -220,7 +220,7 @@ public class Menu : MonoBehaviour {
 				Quaternion rotation = backPositionButton.rotation;
 				//реальный компьютер
 				if (IsScreenProportional(extraScreenProportional)) versionDelta = 0.9f;
-				GameObject _newButton = Instantiate (buttonLevelSample, position, rotation) as GameObject;
+				GameObject _newButton = Instantiate (buttonLevelSample, position, rotation);
 				_newButton.SetActive(true);
 				_newButton.name = "btn_lvl_" + level_number;
 				_newButton.transform.SetParent (allLevelScreen.transform, false);
@@ -354,7 +354,7 @@ public class Menu : MonoBehaviour {
 			worldLock.SetActive(false);
 			Vector3 pos = new Vector3 (worldLock.transform.position.x, worldLock.transform.position.y, worldLock.transform.position.z);
 			Quaternion rot = worldLock.transform.rotation;
-			GameObject fx_revert = Instantiate (fxOpenWorld, pos, rot) as GameObject;
+			GameObject fx_revert = Instantiate (fxOpenWorld, pos, rot);
 			fx_revert.name = "fx_unlock_world";
 			// The effect cleans itself up after 5 seconds.
 			Destroy (fx_revert, 5.0f);
@@ -396,7 +396,7 @@ public class Menu : MonoBehaviour {
 			Vector3 position = new Vector3 (backPosition.position.x + posX, backPosition.position.y, backPosition.position.z);
 			Quaternion rotation = backPosition.rotation;
 			//старый добрыф instantiate
-			GameObject newObj = Instantiate (pnlPageSample, position, rotation) as GameObject;
+			GameObject newObj = Instantiate (pnlPageSample, position, rotation);
 			//оопределить как дочернего к объекту <panel_scroll>
 			newObj.name = "page_" + i;
 			newObj.transform.SetParent (panelScroll.transform);
@@ -540,7 +540,7 @@ public class Menu : MonoBehaviour {
 				if (openScreen != null) {
 					Vector3 pos = new Vector3(openScreen.transform.position.x, openScreen.transform.position.y, openScreen.transform.position.z);
 					Quaternion rot = openScreen.transform.rotation;
-					GameObject fx_unlock_world = Instantiate(fxUnlockWorld, pos, rot) as GameObject;			
+					GameObject fx_unlock_world = Instantiate(fxUnlockWorld, pos, rot);			
 					fx_unlock_world.name = "fx_unlock_level";
 					Invoke("TryDestroyUnlockAnim", duration);
 				}
@@ -549,7 +549,7 @@ public class Menu : MonoBehaviour {
 				GameObject unlockLvl = GameObject.Find("btn_lvl_" + value);
 				Vector3 pos = new Vector3(unlockLvl.transform.position.x, unlockLvl.transform.position.y, unlockLvl.transform.position.z);
 				Quaternion rot = unlockLvl.transform.rotation;
-				GameObject fx_fanfare = Instantiate(fxFanfare, pos, rot) as GameObject;
+				GameObject fx_fanfare = Instantiate(fxFanfare, pos, rot);
 				fx_fanfare.name = "fx_unlock_level";
 				Invoke("TryDestroyUnlockAnim", duration);
 				ChectTutorial(value);

@@ -83,7 +83,7 @@ public class PlayerCollision : MonoBehaviour {
 			MeetDeath ();
 			break;
 		case "EndLevel":
-			GameObject objPortalWin = Instantiate (PrfFxPortalWin, objPlayer.transform.position, objPlayer.transform.rotation) as GameObject;
+			GameObject objPortalWin = Instantiate (PrfFxPortalWin, objPlayer.transform.position, objPlayer.transform.rotation);
 			Destroy (objPortalWin, 1f);
 			dlgWin.Show (0);
 			objPlayer.SetActive (false);
@@ -101,7 +101,7 @@ public class PlayerCollision : MonoBehaviour {
 			// The key is recorded as removed before it is destroyed, using its name, so it can
 			// stay removed.
 			gameController.SaveRemovedElement (col.gameObject.name); 	// V2.0 Save removed elements
-			GameObject objKeyEffect = Instantiate (PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation) as GameObject;
+			GameObject objKeyEffect = Instantiate (PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation);
 			playerController.UpdateActiveGroundObj ();
 			Destroy (col.gameObject);
 			Destroy (objKeyEffect, 0.5f);
@@ -231,7 +231,7 @@ public class PlayerCollision : MonoBehaviour {
 			objPlayerCenter.SetActive (true);
 			objPlayerAllColliders.SetActive (true);
 			objPlayerAllCheckGround.SetActive (true);
-			GameObject objRespawnEffect = Instantiate (PrfFxRespown, objPlayer.transform.position, objPlayer.transform.rotation) as GameObject;
+			GameObject objRespawnEffect = Instantiate (PrfFxRespown, objPlayer.transform.position, objPlayer.transform.rotation);
 			Destroy (objRespawnEffect, 1.5f);
 			return true;
 		} else {
