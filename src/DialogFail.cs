@@ -305,8 +305,7 @@ public class DialogFail : MonoBehaviour {
         dt = dt.AddSeconds(timeToRecharge);
 
         // With the default delta of 1, the displayed minute is one higher than the computed one.
-        string stTime = dt.Hour + "h " + (dt.Minute+delta) + "m";
-        txtRewardTime.text = stTime;
+        txtRewardTime.text = dt.Hour + "h " + (dt.Minute+delta) + "m";
 
         return timeToRecharge;
     }

@@ -44,8 +44,7 @@ public class PanelStars : MonoBehaviour {
 		currentLevel = objController.currentLevel;
 		objActive = GameObject.Find (gameObject.name + "_active");
 
-		bool isActiveState = CheckActivePanel ();
-		if (isActiveState) {
+		if (CheckActivePanel ()) {
 			SetDefault ();
 		}
 	}
@@ -133,24 +132,23 @@ public class PanelStars : MonoBehaviour {
 
 	private void UpdateTime ()
 	{
-		float timeCur = currentTime;
 		int roundTime = Mathf.RoundToInt (currentTime);
 
-		if (timeCur <= timeStars3) {
-			barFill1.fillAmount = timeCur / timeStars3;
+		if (currentTime <= timeStars3) {
+			barFill1.fillAmount = currentTime / timeStars3;
 			barFill2.fillAmount = 0.0f;
 			barFill3.fillAmount = 0.0f;
-		} else if (timeCur <= timeStars2) {
+		} else if (currentTime <= timeStars2) {
 			barFill1.fillAmount = 1.0f;
 			// Each bar fills over its own interval. For example, with thresholds 30, 60, 90 and 45
 			// s elapsed, bar 1 is full and bar 2 is 0.5.
-			barFill2.fillAmount = (timeCur-timeStars3)/(timeStars2-timeStars3);
+			barFill2.fillAmount = (currentTime-timeStars3)/(timeStars2-timeStars3);
 			barFill3.fillAmount = 0.0f;
-		} else if (timeCur <= timeStars1) {
+		} else if (currentTime <= timeStars1) {
 			barFill1.fillAmount = 1.0f;
 			barFill2.fillAmount = 1.0f;
-			barFill3.fillAmount = (timeCur-timeStars2)/(timeStars1-timeStars2);
-		} else if (timeCur > timeStars1) {
+			barFill3.fillAmount = (currentTime-timeStars2)/(timeStars1-timeStars2);
+		} else if (currentTime > timeStars1) {
 			barFill1.fillAmount = 1.0f;
 			barFill2.fillAmount = 1.0f;
 			barFill3.fillAmount = 1.0f;

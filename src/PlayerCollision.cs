@@ -267,8 +267,7 @@ public class PlayerCollision : MonoBehaviour {
 
 	public bool FindItemCollisionByLayer (string tag)
 	{
-		int listCount = itemsCollision.Count;
-		for (int i=0; i<listCount; i++) {
+		for (int i=0; i<itemsCollision.Count; i++) {
 			if (itemsCollision [i].Tag == tag) {
 				return true;
 			}

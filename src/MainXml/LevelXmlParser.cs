@@ -367,8 +367,7 @@ namespace MainXml
             System.IO.StringWriter sw = new System.IO.StringWriter();  
             XmlTextWriter tx = new XmlTextWriter( sw );
             myxml.WriteTo(tx); 
-            string str = sw.ToString();
-            return str;
+            return sw.ToString();
         }   
 
         public void LoadFromXml(string type_xml,string document)
