@@ -152,7 +152,7 @@ public class GameController : MonoBehaviour {
     // таймер межстраничной рекламы
     private float interstitialCounter = 0f;
     private bool interstitialAllow = true;
-    private bool interstitialNeedShow = false; // фаза 1
+    private bool interstitialNeedShow = false;
 
 
     // ************************** Методы **********************************

@@ -100,7 +100,7 @@ public class PlayerCollision : MonoBehaviour {
 			gameController.GoldkeyAdd(1, 0f, null);
 			// The key is recorded as removed before it is destroyed, using its name, so it can
 			// stay removed.
-			gameController.SaveRemovedElement (col.gameObject.name); 	// V2.0 Save removed elements
+			gameController.SaveRemovedElement (col.gameObject.name);
 			GameObject objKeyEffect = Instantiate (PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation);
 			playerController.UpdateActiveGroundObj ();
 			Destroy (col.gameObject);
